@@ -296,7 +296,7 @@ namespace Symelor.Framework.Toolbox
             bool bRet = false;
             try
             {
-                string xmlFile = AppDomain.CurrentDomain.BaseDirectory + configFile;
+                string xmlFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configFile);
                 
                 //--- open the file
                 doc.Load(xmlFile);
@@ -335,7 +335,7 @@ namespace Symelor.Framework.Toolbox
             bool bRet = false;
             try
             {
-                string xmlFile = AppDomain.CurrentDomain.BaseDirectory + configFile;
+                string xmlFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configFile);
 
                 //--- open the file
                 doc.Load(xmlFile);

@@ -290,6 +290,7 @@ namespace Symelor.Framework.Toolbox
             {
                 //--- Start the background thread
                 //
+                bStopThread = false;
                 TimeoutMsgsListThreadID = new Thread(new ThreadStart(WatchTimeOuts));
                 TimeoutMsgsListThreadID.IsBackground = true;
                 TimeoutMsgsListThreadID.Start();
