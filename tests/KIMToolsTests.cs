@@ -81,6 +81,7 @@ public class KIMToolsTests
         Assert.True(tools.VerifyNetworkConnection("(local)"));
         Assert.True(tools.VerifyNetworkConnection("localhost"));
         Assert.False(tools.IsServiceRunning("sqlservr"));
+        Assert.True(tools.OnlyOneInstance());
 
         Assert.False(tools.IsSqlServerRunning(".", KIMTools.SQLServerType.SQLServer2005));
         WithStandIn("sqlservr", () =>
