@@ -68,8 +68,7 @@ namespace Example
             new KIMTools();
             KIMTools.WriteToDebugFile("Example ran");
             string strFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DebugInfo.txt");
-            string[] arrLines = File.ReadAllLines(strFile);
-            Console.WriteLine(strFile + " ends with: " + arrLines[arrLines.Length - 3] + " / " + arrLines[arrLines.Length - 2]);
+            Console.WriteLine(strFile + " holds \"Example ran\": " + File.ReadAllText(strFile).Contains("Example ran"));
         }
     }
 }
