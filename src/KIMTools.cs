@@ -134,10 +134,12 @@ namespace Symelor.Framework.Toolbox
                     if (val.ToUpper() == "127.0.0.1" || val.ToUpper() == "local".ToUpper() || val.ToUpper() == "(local)".ToUpper() || val.ToUpper()==".")
                         return true;
 
-                    Ping pingCnt = new Ping();
-                    PingReply pr = pingCnt.Send(val);
-                    if (pr.Status == IPStatus.Success)
-                        bVal = true;
+                    using (Ping pingCnt = new Ping())
+                    {
+                        PingReply pr = pingCnt.Send(val);
+                        if (pr.Status == IPStatus.Success)
+                            bVal = true;
+                    }
             }
             catch (Exception error)
             {
@@ -305,7 +307,7 @@ namespace Symelor.Framework.Toolbox
                 XmlNode node = doc.SelectSingleNode("//appSettings");
 
                
-                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("//add[@key='{0}']", key));
+                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("add[@key='{0}']", key));
                 if (ele != null)
                 {
                     ele.SetAttribute("value", value);
@@ -344,7 +346,7 @@ namespace Symelor.Framework.Toolbox
                 XmlNode node = doc.SelectSingleNode("//appSettings");
 
 
-                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("//add[@key='{0}']", key));
+                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("add[@key='{0}']", key));
                 if (ele != null)
                 {
                     node.RemoveChild(ele);
@@ -365,16 +367,16 @@ namespace Symelor.Framework.Toolbox
             string value= string.Empty;
             try
             {
-                if (!IsAppSettingsKeyExists(key) || string.IsNullOrEmpty(key))
+                if (string.IsNullOrEmpty(key))
                     return value;
-                configFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configFile);
-                System.Configuration.AppSettingsReader aread = new System.Configuration.AppSettingsReader();
+                System.Configuration.ExeConfigurationFileMap map = new System.Configuration.ExeConfigurationFileMap();
+                map.ExeConfigFilename = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configFile);
 
-                
-                object objValue = null;
-                objValue = aread.GetValue(key, typeof(System.String));
+                //--- read the key from that file, not from the application's own settings
+                System.Configuration.KeyValueConfigurationElement objValue = null;
+                objValue = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings[key];
                 if (objValue != null)
-                    value = objValue.ToString();
+                    value = objValue.Value;
             }
             catch
             {
@@ -450,16 +452,19 @@ namespace Symelor.Framework.Toolbox
                     }
                     catch
                     {
-                        break;
+                        continue;
                     }
                 }
             }
             return maxVal;
         }
 
+        private static TextWriterTraceListener oTraceListener = new TextWriterTraceListener();
+
         public static void WriteTrace(string sIN)
         {
-            Debug.Listeners.Add(new TextWriterTraceListener());
+            if (!Debug.Listeners.Contains(oTraceListener))
+                Debug.Listeners.Add(oTraceListener);
             Debug.AutoFlush=true;
             Debug.Indent();
             Debug.WriteLine( DateTime.Now.ToLongTimeString() + " => " + sIN);
@@ -503,7 +508,7 @@ namespace Symelor.Framework.Toolbox
                     oLog.FileName = "DebugInfo.txt";
                     oLog.AccessMode = CLogTextFile.eOpenMode.Write;
                     oLog.Open();
-                    string custFormat = "d-M-yyyy h:mm:s.fff";
+                    string custFormat = "d-M-yyyy H:mm:s.fff";
 
                     oLog.WriteLine("Current Date/Time: " + DateTime.Now.ToString(custFormat));
                     oLog.WriteLine(sMessage + "\r\n");
@@ -608,7 +613,7 @@ namespace Symelor.Framework.Toolbox
         public static int IsIntDBNull(Object obj)
         {
             if (obj != DBNull.Value)
-                return Convert.ToInt16(obj);
+                return Convert.ToInt32(obj);
             else
                 return 0;
         }

@@ -98,8 +98,8 @@ namespace Symelor.Framework.Toolbox
         }
 
         /// <summary>
-        /// Holds syncRoot while adding, so it waits for RemoveWatch but not for the watcher thread,
-        /// which locks the list object instead.
+        /// Holds syncRoot while adding, so it waits for RemoveWatch and for a scan of the watcher
+        /// thread, which holds syncRoot too.
         /// </summary>
         public void AddListMessage(Object Message)
         {
@@ -158,8 +158,7 @@ namespace Symelor.Framework.Toolbox
                     // still starts and expired entries are silently discarded.
                     if (MessageConsumerTOHandler != null) Instance.MsgConsumerTOCallback += new MsgConsumerTimeoutCallbackHandler(MessageConsumerTOHandler);
                     else Instance.ae = null;
-                    // Each call starts a new thread and overwrites the stored thread reference, so
-                    // repeated calls leave earlier threads running.
+                    // Each call stops the thread of an earlier call and starts a new one.
                     Instance.StartWatchingTimeouts();
                 }
             }
@@ -291,6 +290,8 @@ namespace Symelor.Framework.Toolbox
                 //--- Start the background thread
                 //
                 bStopThread = false;
+                if (TimeoutMsgsListThreadID != null)
+                    TimeoutMsgsListThreadID.Abort();
                 TimeoutMsgsListThreadID = new Thread(new ThreadStart(WatchTimeOuts));
                 TimeoutMsgsListThreadID.IsBackground = true;
                 TimeoutMsgsListThreadID.Start();
@@ -309,7 +310,6 @@ namespace Symelor.Framework.Toolbox
         {
             try
             {
-                ArrayList oL;
                 TimeOutInfo tmpTOMsgInfo = new TimeOutInfo();
                 int cnt;
                 IEnumerator myEnumerator;
@@ -318,7 +318,7 @@ namespace Symelor.Framework.Toolbox
                 {
                     //!!! WE LOCK HERE !!! This Protective-Block MUST be as narrow as possible, 
                     //because RemoveWatch called from the main thread will hold until the lock is released
-                    lock (oL = Instance.TimeoutMsgsList)
+                    lock (syncRoot)
                     {
                         // Waits for both gates to be open before closing them, excluding
                         // RemoveWatch and AddListMessage for the whole scan.
@@ -343,9 +343,16 @@ namespace Symelor.Framework.Toolbox
                                 // If match, remove it from the list, invoke the timeout-delegate and restart
                                 // the traversal of the list up to the point this instance was (it could have been removed by another thread)
                                 Instance.TimeoutMsgsList.RemoveAt(cnt);
-                                // The callback runs with both gates closed and the list lock held,
-                                // so calling RemoveWatch or AddWatch from it blocks.
-                                if (Instance.ae != null) Instance.ae(tmpTOMsgInfo.RefTransNumber, tmpTOMsgInfo.UserObj);
+                                // The callback runs with both gates open, so it may call RemoveWatch
+                                // or AddWatch; a callback that throws is logged and the scan goes on.
+                                manualAddListEvent.Set();
+                                manualWatchListEvent.Set();
+                                try
+                                { if (Instance.ae != null) Instance.ae(tmpTOMsgInfo.RefTransNumber, tmpTOMsgInfo.UserObj); }
+                                catch (Exception ex)
+                                { if (LogEvent != null) LogEvent.LogError("Timeout callback failed: ", ex); }
+                                manualWatchListEvent.Reset();
+                                manualAddListEvent.Reset();
                                 if (Instance.TimeoutMsgsList.Count > cnt)
                                 { myEnumerator = Instance.TimeoutMsgsList.GetEnumerator(cnt, Instance.TimeoutMsgsList.Count - cnt);
                                   bRes = myEnumerator.MoveNext();
@@ -354,10 +361,8 @@ namespace Symelor.Framework.Toolbox
                         }
                         manualAddListEvent.Set();
                         manualWatchListEvent.Set();
-                        // The sleep happens inside the lock, so other code locking the list object
-                        // waits the full interval.
-                        Thread.Sleep(CheckEvery);
                     }
+                    Thread.Sleep(CheckEvery);
                 }
                 while (!bStopThread);
             }

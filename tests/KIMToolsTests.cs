@@ -25,14 +25,14 @@ public class KIMToolsTests
         string text = File.ReadAllText(InBaseDirectory("settings.config"));
         Assert.Contains("<add key=\"Port\" value=\"2\" />", text);
         Assert.DoesNotContain("value=\"1\"", text);
+        Assert.Equal("2", tools.GetKeyValueFromConfigFile("settings.config", "Port"));
         Assert.True(tools.DeleteAppSettingsInConfigFile("settings.config", "Port"));
         Assert.DoesNotContain("Port", File.ReadAllText(InBaseDirectory("settings.config")));
+        Assert.Equal(string.Empty, tools.GetKeyValueFromConfigFile("settings.config", "Port"));
         Assert.False(tools.WriteAppSettingsInConfigFile("missing.config", "Port", "1"));
         Assert.False(tools.DeleteAppSettingsInConfigFile("missing.config", "Port"));
 
         // These read the test project's App.config.
-        Assert.Equal("1", tools.GetKeyValueFromConfigFile("App.config", "WriteDebugInfoFile"));
-        Assert.Equal(string.Empty, tools.GetKeyValueFromConfigFile("App.config", "NoSuchKey"));
         Assert.True(tools.IsAppSettingsKeyExists("WriteDebugInfoFile"));
         Assert.False(tools.IsAppSettingsKeyExists("NoSuchKey"));
     }
@@ -54,6 +54,9 @@ public class KIMToolsTests
         Trace.Listeners.Add(new TextWriterTraceListener(trace));
         KIMTools.WriteTrace(run);
         Assert.Contains("=> " + run, trace.ToString());
+        int nListeners = Trace.Listeners.Count;
+        KIMTools.WriteTrace(run);
+        Assert.Equal(nListeners, Trace.Listeners.Count);
     }
 
     // Runs check while the stand-in of stubs/ runs under the given name.
@@ -106,8 +109,8 @@ public class KIMToolsTests
         rooms.Columns.Add("Number");
         foreach (string number in new[] { "3", "9", "x", "12" })
             rooms.Rows.Add(number);
-        // The scan stops at the first value that is not a number.
-        Assert.Equal(9, KIMTools.GetMaxFromTableColumn(rooms, "Number"));
+        // A value that is not a number is skipped.
+        Assert.Equal(12, KIMTools.GetMaxFromTableColumn(rooms, "Number"));
         Assert.True(tools.ValidateText("12", rooms, "Number"));
         Assert.False(tools.ValidateText("4", rooms, "Number"));
         Assert.True(tools.ValidateText("b", new ArrayList { "a", "b" }));
@@ -124,7 +127,7 @@ public class KIMToolsTests
 
         Assert.Equal(string.Empty, KIMTools.IsStringDBNull(DBNull.Value));
         Assert.Equal(0, KIMTools.IsIntDBNull(DBNull.Value));
-        Assert.Equal(5, KIMTools.IsIntDBNull(5));
+        Assert.Equal(40000, KIMTools.IsIntDBNull(40000));
         Assert.Equal(0u, KIMTools.IsUInt16DBNull(DBNull.Value));
         Assert.Equal(0u, KIMTools.IsUInt32DBNull(DBNull.Value));
         Assert.False(KIMTools.IsBitDBNull(DBNull.Value));

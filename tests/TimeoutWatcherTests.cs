@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using Symelor.Framework.Toolbox;
@@ -41,6 +42,30 @@ public class TimeoutWatcherTests
         Assert.Equal("expired", userObjects[12]);
         // Watch 11 ended no later than 12, so it would have fired in the same pass.
         Assert.False(Fired(11).WaitOne(0));
+        TimeoutWatcher.Dispose();
+    }
+
+    [Fact]
+    public void HandlerMayAddAndRemoveWatchesAndThrow()
+    {
+        bool bRemoved = false;
+        TimeoutWatcher.InitWatch((number, userObject) =>
+        {
+            OnTimeout(number, userObject);
+            if (number == 31)
+            {
+                TimeoutWatcher.AddWatch(1, 32, null);
+                bRemoved = TimeoutWatcher.RemoveWatch(33);
+                throw new InvalidOperationException("handler failed");
+            }
+        }, ref log);
+        TimeoutWatcher.AddWatch(1, 31, null);
+        TimeoutWatcher.AddWatch(1, 33, null);
+
+        // 33 ended no later than 32, so it would have fired first.
+        Assert.True(Fired(32).WaitOne(10000));
+        Assert.True(bRemoved);
+        Assert.False(Fired(33).WaitOne(0));
         TimeoutWatcher.Dispose();
     }
 
