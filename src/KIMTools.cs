@@ -102,6 +102,7 @@ namespace Symelor.Framework.Toolbox
 
         private static bool bWriteDebugInfo = false;
         private static object sychObj = new Object();
+        private static TextWriterTraceListener oTraceListener = new TextWriterTraceListener();
 
         #endregion
 
@@ -458,8 +459,6 @@ namespace Symelor.Framework.Toolbox
             }
             return maxVal;
         }
-
-        private static TextWriterTraceListener oTraceListener = new TextWriterTraceListener();
 
         public static void WriteTrace(string sIN)
         {
