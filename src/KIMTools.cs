@@ -308,7 +308,7 @@ namespace Symelor.Framework.Toolbox
                 XmlNode node = doc.SelectSingleNode("//appSettings");
 
                
-                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("add[@key='{0}']", key));
+                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format(key != null && key.Contains("'") ? "add[@key=\"{0}\"]" : "add[@key='{0}']", key));
                 if (ele != null)
                 {
                     ele.SetAttribute("value", value);
@@ -347,7 +347,7 @@ namespace Symelor.Framework.Toolbox
                 XmlNode node = doc.SelectSingleNode("//appSettings");
 
 
-                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format("add[@key='{0}']", key));
+                XmlElement ele = (XmlElement)node.SelectSingleNode(string.Format(key != null && key.Contains("'") ? "add[@key=\"{0}\"]" : "add[@key='{0}']", key));
                 if (ele != null)
                 {
                     node.RemoveChild(ele);
